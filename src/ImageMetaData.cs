@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
-using System.IO;
 using System.Text;
 
 namespace Sync
@@ -25,8 +24,7 @@ namespace Sync
 
         public ImageMetaData(string imagePath)
         {
-            using (FileStream stream = File.OpenRead(imagePath))
-            using (Image image = Image.FromStream(stream))
+            using (Image image = Image.FromFile(imagePath))
             {
                 foreach (PropertyItem item in image.PropertyItems)
                 {

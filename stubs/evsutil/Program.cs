@@ -12,7 +12,9 @@ namespace EvsUtil
     {
         private static int Main(string[] args)
         {
+            // Started as "folder\evsutil.exe", Mono names the program by all that follows the last '/'.
             string utilityName = AppDomain.CurrentDomain.FriendlyName;
+            utilityName = utilityName.Substring(utilityName.LastIndexOf('\\') + 1);
             if (args.Length != 2)
             {
                 Console.Error.WriteLine("usage: " + utilityName + " <source file> <destination file>");
