@@ -332,7 +332,7 @@ namespace Sync
                 ScriptHandler obj = new ScriptHandler();
                 try
                 {
-                    obj.ScriptPostForVideoConversion(UserId, Password, FilePaths, ConfigFilePath);
+                    obj.ScriptPostForVideoConversion(FilePaths, UserId, Password, ConfigFilePath);
                 }
                 catch (Exception e)
                 {
