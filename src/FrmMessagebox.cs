@@ -1126,13 +1126,13 @@ namespace Sync {
 			this.Controls.Add(this.pnlLine);
 			this.Controls.Add(this.pbClose);
 			this.Controls.Add(this.labelCaption);
-			this.Controls.Add(this.labelMessagesText);
 			this.Controls.Add(this.pictureBoxMessagebox);
 			this.Controls.Add(this.buttonCancel);
 			this.Controls.Add(this.buttonOKOnly);
 			this.Controls.Add(this.buttonNo);
 			this.Controls.Add(this.buttonYes);
 			this.Controls.Add(this.buttonOk);
+			this.Controls.Add(this.labelMessagesText);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "FrmMessagebox";

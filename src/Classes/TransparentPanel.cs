@@ -1,14 +1,17 @@
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Sync.Classes
 {
     /// <summary>
-    /// Panel that paints no background of its own, so what lies under it stays visible.
+    /// Panel that paints no background of its own: what lies under it shows through.
     /// </summary>
     public class TransparentPanel : Panel
     {
-        protected override void OnPaintBackground(PaintEventArgs e)
+        public TransparentPanel()
         {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+            BackColor = Color.Transparent;
         }
     }
 }
