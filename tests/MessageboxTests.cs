@@ -98,11 +98,23 @@ namespace Sync.Tests
         }
 
         [Fact]
-        public void CloseGlyphReturnsCancel()
+        public void DragPressThenCloseGlyphReturnsCancel()
         {
-            DialogResult result = Answer(() => FrmMessagebox.Show("Continue?", "Sync", MessageBoxButtons.YesNo, MessageBoxIcon.None),
-                dialog => Click(Find<PictureBox>(dialog, "pbClose")));
+            Exception pressFailure = null;
+            DialogResult result = Answer(() => FrmMessagebox.Show("Continue?", "Sync", MessageBoxButtons.YesNo, MessageBoxIcon.None), dialog =>
+            {
+                try
+                {
+                    Raise(Find<Label>(dialog, "labelCaption"), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                }
+                catch (Exception ex)
+                {
+                    pressFailure = ex;
+                }
+                Click(Find<PictureBox>(dialog, "pbClose"));
+            });
             Assert.Equal(DialogResult.Cancel, result);
+            Assert.Null(pressFailure);
         }
 
         [Fact]
