@@ -107,7 +107,6 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
             inSection = strcasecmp(name, section) == 0;
             sectionSeen |= inSection;
         } else if (inSection && !written) {
-            strcpy(copy, line);
             if ((name = key_of(copy, &old)) != NULL && strcasecmp(name, key) == 0) {
                 if (value)
                     fprintf(out, "%s=%s\n", key, value);
