@@ -187,10 +187,9 @@ namespace Sync
                         {
                             try
                             {
-                                // This check compares the full path against the fixed server-list
-                                // name, which the constructor always uses, so the delete branch is
-                                // not reached from there.
-                                if (!serverListPath.Contains("\\SelSyncServer.config"))
+                                // Only the server-list file, whose name the constructor fixes, is
+                                // deleted here.
+                                if (serverListPath.Contains("\\SelSyncServer.config"))
                                 {
                                     File.Delete(serverListPath);
                                     TraceWriter.Write(TraceWriter.TraceType.INFORMATION, "### Root element is missing exception in RemoveSingleEntryFromServerXML.Path is : " + serverListPath);
@@ -681,12 +680,12 @@ namespace Sync
                         // it.
                         configFile.AppSettings.Settings.Remove(KeyTobeModified);
                         configFile.AppSettings.Settings.Add(KeyTobeModified, ValueOftheKey);
-                        success = true;
                     }
                     #endregion
 
                     #region Save Config
                     configFile.Save(ConfigurationSaveMode.Modified);
+                    success = true;
                     ConfigurationManager.RefreshSection("AppSettings");
                     TraceWriter.Write(TraceWriter.TraceType.INFORMATION, $"Write(): Configuration saved successfully for key '{KeyTobeModified}'.");
 
@@ -859,9 +858,9 @@ namespace Sync
             ExeConfigurationFileMap ConfigMap = new ExeConfigurationFileMap();
             ConfigMap.ExeConfigFilename = Configurationfilepath;
 
-            // The outer loop has no attempt limit. It only ends after a successful save plus
-            // backup, so a file that never opens keeps the caller here, pumping UI messages every
-            // 10 ms.
+            // The outer loop has no attempt limit. It only ends after a successful save and the
+            // backup steps, so a file that never opens keeps the caller here, pumping UI messages
+            // every 10 ms.
             while (true)
             {
                 Configuration _config;
@@ -905,9 +904,8 @@ namespace Sync
                     //Now to Handle backup file. First delete all backup
                     string backupPath = Configurationfilepath + ".bak";
                     int loopCounter = 0;
-                    // The delete is retried with no pause and no upper limit. After 100 failures
-                    // every further failure is traced, but the loop keeps going until the file is
-                    // gone.
+                    // The delete is retried up to 100 times with 10 ms pauses, then given up with a
+                    // trace line.
                     while (File.Exists(backupPath))
                     {
                         try
@@ -922,7 +920,9 @@ namespace Sync
                             {
                                 TraceWriter.Write(TraceWriter.TraceType.FAILURE, "###  Backup file deletion failed for  : " + System.IO.Path.GetFileName(Configurationfilepath)
                                  + " Loop: " + loopCounter + System.Environment.NewLine + "Exception: " + ex.Message + System.Environment.NewLine + ex.StackTrace);
+                                break;
                             }
+                            Thread.Sleep(10);
                         }
 
 
@@ -930,8 +930,8 @@ namespace Sync
 
                     //Need to backup as the main file now forms a backup
                     loopCounter = 0;
-                    // This copy loop has no exit other than success. A permanently failing copy
-                    // keeps the calling thread here and logs each try after the hundredth.
+                    // The copy is retried up to 100 times with 10 ms pauses. After that it gives
+                    // up with a trace line, and the list write still counts as done.
                     while (true)
                     {
                         try
@@ -946,8 +946,9 @@ namespace Sync
                             {
                                 TraceWriter.Write(TraceWriter.TraceType.FAILURE, "###Backup file write failed for : " + System.IO.Path.GetFileName(Configurationfilepath)
                                 + " Loop: " + loopCounter + System.Environment.NewLine + "Exception: " + ex.Message + System.Environment.NewLine + ex.StackTrace);
+                                break;
                             }
-                            
+                            Thread.Sleep(10);
                         }
                     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -39,6 +40,26 @@ namespace Sync.Tests
         public static string UserFolder(string user)
         {
             return Path.Combine(DataFolder, "IBCOMMON", user);
+        }
+
+        /// <summary>
+        /// Makes a file unchangeable even for root (chattr +i), as a file locked by another
+        /// process is on Windows; false undoes it.
+        /// </summary>
+        public static void Lock(string file, bool locked)
+        {
+            using (var chattr = System.Diagnostics.Process.Start("chattr", (locked ? "+i \"" : "-i \"") + file.Replace('\\', '/') + "\""))
+            {
+                chattr.WaitForExit();
+            }
+        }
+
+        /// <summary>Runs the call on a worker thread; false when it has not returned within 30 s.</summary>
+        public static bool ReturnsInTime(Action call)
+        {
+            Thread worker = new Thread(() => call()) { IsBackground = true };
+            worker.Start();
+            return worker.Join(TimeSpan.FromSeconds(30));
         }
 
         /// <summary>Writes the password file in the form EVSAPI.GetBriveDorPassword reads it.</summary>

@@ -51,6 +51,25 @@ namespace Sync.Tests
         }
 
         [Fact]
+        public void FailedSaveIsRetriedAndTraced()
+        {
+            string config = PathEngine.GetSyncConfigFullFilePath(Host.NewUser());
+            UserSettingsReaderWriter.SetConfigurationValue(config, ConfigurationKey.PNS, "pns.local");
+            Host.Lock(config, true);
+            try
+            {
+                UserSettingsReaderWriter.SetConfigurationValue(config, ConfigurationKey.PNS, "pns.other");
+            }
+            finally
+            {
+                Host.Lock(config, false);
+            }
+
+            Assert.Equal("pns.local", UserSettingsReaderWriter.GetConfigurationValue(config, ConfigurationKey.PNS));
+            Assert.Contains("Failed to write key 'PNS' to '" + config + "'", File.ReadAllText(PathEngine.TraceFilePath()));
+        }
+
+        [Fact]
         public void UnselectedListWritesReadsReplacesAndRemoves()
         {
             var lists = new UserSettingsReaderWriter.SelectiveSyncReaderWriter(Host.NewUser());
@@ -62,6 +81,18 @@ namespace Sync.Tests
 
             lists.RemoveSingleEntryFromUncheckedXML(@"C:\Docs\a.txt");
             Assert.Equal(new SortedDictionary<string, string> { { @"C:\Docs\b.txt", "0" } }, lists.GetUncheckedFullList());
+
+            // A backup that can't be replaced is given up on; the list is still written.
+            Host.Lock(lists.XmlPathUnSelectedList + ".bak", true);
+            try
+            {
+                Assert.True(Host.ReturnsInTime(() => lists.UnSelectedWrite(new SortedDictionary<string, string> { { @"C:\Docs\c.txt", "1" } })));
+            }
+            finally
+            {
+                Host.Lock(lists.XmlPathUnSelectedList + ".bak", false);
+            }
+            Assert.Equal(new SortedDictionary<string, string> { { @"C:\Docs\c.txt", "1" } }, lists.GetUncheckedFullList());
         }
 
         [Fact]
@@ -73,6 +104,11 @@ namespace Sync.Tests
 
             lists.RemoveSingleEntryFromServerXML("/Docs/b.txt");
             Assert.Equal(new SortedDictionary<string, string> { { "/Docs/a.txt", "1" } }, lists.GetServerFullList());
+
+            // A server list without a root element is deleted, not retried forever.
+            File.WriteAllText(lists.XmlPathServerList, "");
+            Assert.True(Host.ReturnsInTime(() => lists.RemoveSingleEntryFromServerXML("/Docs/a.txt")));
+            Assert.Empty(lists.GetServerFullList());
         }
 
         [Fact]
