@@ -21,13 +21,13 @@ namespace Sync
                 string proxytype = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxySettings);
                 if (proxytype == ConfigurationValue.Manual.ToString() || proxytype== ConfigurationValue.AutoDetect.ToString())
                 {
+                    WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                     string requirespassword = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword);
                     if (requirespassword=="True")
                     {
-                        WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                         proxy.Credentials = new NetworkCredential(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy), UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy));
-                        WebRequest.DefaultWebProxy = proxy;
                     }
+                    WebRequest.DefaultWebProxy = proxy;
                 }
                 string strScriptPath = "https://" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath,ConfigurationKey.PNS) + "/pns/broadcast";
                 WebRequest objWebRequest = WebRequest.Create(strScriptPath);
@@ -77,13 +77,13 @@ namespace Sync
                 string proxytype = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxySettings);
                 if (proxytype == ConfigurationValue.Manual.ToString() || proxytype == ConfigurationValue.AutoDetect.ToString())
                 {
+                    WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                     string requirespassword = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword);
                     if (requirespassword == "True")
                     {
-                        WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                         proxy.Credentials = new NetworkCredential(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy), UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy));
-                        WebRequest.DefaultWebProxy = proxy;
                     }
+                    WebRequest.DefaultWebProxy = proxy;
                 }
 
                 UriBuilder AdeUrl = new UriBuilder("https", Sync.Properties.Resources.VideoConversionUrl);
@@ -182,6 +182,8 @@ namespace Sync
                 {
                     string username = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy);
                     string password1 = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy);
+                    WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
+                    WebRequest.DefaultWebProxy = proxy;
                     if (username == ConfigurationKey.NoFileorKey.ToString() || password1 == ConfigurationKey.NoFileorKey.ToString())
                     {
                         UserSettingsReaderWriter.SetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword, "False");
@@ -196,9 +198,7 @@ namespace Sync
                         {
                             TraceWriter.Write(TraceWriter.TraceType.INFORMATION, "Set proxy requires pswd.");
                             UserSettingsReaderWriter.SetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword, "True");
-                            WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                             proxy.Credentials = new NetworkCredential(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy), UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy));
-                            WebRequest.DefaultWebProxy = proxy;
                         }
                     }
                 }
@@ -267,13 +267,13 @@ namespace Sync
                 string proxytype = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxySettings);
                 if (proxytype == ConfigurationValue.Manual.ToString() || proxytype == ConfigurationValue.AutoDetect.ToString())
                 {
+                    WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                     string requirespassword = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword);
                     if (requirespassword == "True")
                     {
-                        WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                         proxy.Credentials = new NetworkCredential(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy), UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy));
-                        WebRequest.DefaultWebProxy = proxy;
                     }
+                    WebRequest.DefaultWebProxy = proxy;
                 }
 
                 HttpWebRequest objWebRequest = (HttpWebRequest)WebRequest.Create(Sync.Properties.Resources.GetTokenUrl);
@@ -334,13 +334,13 @@ namespace Sync
                 string proxytype = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxySettings);
                 if (proxytype == ConfigurationValue.Manual.ToString() || proxytype == ConfigurationValue.AutoDetect.ToString())
                 {
+                    WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                     string requirespassword = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword);
                     if (requirespassword == "True")
                     {
-                        WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                         proxy.Credentials = new NetworkCredential(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy), UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy));
-                        WebRequest.DefaultWebProxy = proxy;
                     }
+                    WebRequest.DefaultWebProxy = proxy;
                 }
 
                 HttpWebRequest objWebRequest = (HttpWebRequest)WebRequest.Create(Sync.Properties.Resources.LinkComputer);
@@ -400,13 +400,13 @@ namespace Sync
                 string proxytype = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxySettings);
                 if (proxytype == ConfigurationValue.Manual.ToString() || proxytype == ConfigurationValue.AutoDetect.ToString())
                 {
+                    WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                     string requirespassword = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword);
                     if (requirespassword == "True")
                     {
-                        WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                         proxy.Credentials = new NetworkCredential(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy), UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy));
-                        WebRequest.DefaultWebProxy = proxy;
                     }
+                    WebRequest.DefaultWebProxy = proxy;
                 }
                 string strPostData = "username=";
                 strPostData += System.Web.HttpUtility.UrlEncode(BriveDorUserId);
@@ -466,13 +466,13 @@ namespace Sync
                 string proxytype = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxySettings);
                 if (proxytype == ConfigurationValue.Manual.ToString() || proxytype == ConfigurationValue.AutoDetect.ToString())
                 {
+                    WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                     string requirespassword = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword);
                     if (requirespassword == "True")
                     {
-                        WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                         proxy.Credentials = new NetworkCredential(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy), UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy));
-                        WebRequest.DefaultWebProxy = proxy;
                     }
+                    WebRequest.DefaultWebProxy = proxy;
                 }
 
                 HttpWebRequest objWebRequest = (HttpWebRequest)WebRequest.Create(Sync.Properties.Resources.LinkStatus);
@@ -529,13 +529,13 @@ namespace Sync
                 string proxytype = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxySettings);
                 if (proxytype == ConfigurationValue.Manual.ToString() || proxytype == ConfigurationValue.AutoDetect.ToString())
                 {
+                    WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                     string requirespassword = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword);
                     if (requirespassword == "True")
                     {
-                        WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                         proxy.Credentials = new NetworkCredential(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy), UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy));
-                        WebRequest.DefaultWebProxy = proxy;
                     }
+                    WebRequest.DefaultWebProxy = proxy;
                 }
                 HttpWebRequest objWebRequest = (HttpWebRequest)WebRequest.Create(strURL);
                 byte[] Cert = GetClientCertificate();

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace Sync.Tests
@@ -81,6 +84,38 @@ namespace Sync.Tests
             int second = Held(script.ScriptPostForSetVersionPNS("<version file=\"b.txt\"/>", config));
 
             Assert.Equal(first + 1, second);
+        }
+
+        [Fact]
+        public void ManualProxyWithoutCredentialsCarriesThePush()
+        {
+            TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            IWebProxy systemProxy = WebRequest.DefaultWebProxy;
+            try
+            {
+                UserSettingsReaderWriter.SetConfigurationValue(config, ConfigurationKey.ProxySettings, "Manual");
+                UserSettingsReaderWriter.SetConfigurationValue(config, ConfigurationKey.ProxyServer, "localhost");
+                UserSettingsReaderWriter.SetConfigurationValue(config, ConfigurationKey.ProxyPort, ((IPEndPoint)proxy.LocalEndpoint).Port.ToString());
+                UserSettingsReaderWriter.SetConfigurationValue(config, ConfigurationKey.PNS, "pns.sync.test");
+
+                string answer = null;
+                Thread push = new Thread(() => answer = new ScriptHandler().ScriptPostForSetVersionPNS("<version file=\"a.txt\"/>", config)) { IsBackground = true };
+                push.Start();
+                IAsyncResult accepting = proxy.BeginAcceptTcpClient(null, null);
+                Assert.True(accepting.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30)), "the push did not go to the proxy");
+                using (TcpClient client = proxy.EndAcceptTcpClient(accepting))
+                {
+                    Assert.StartsWith("CONNECT pns.sync.test:443 ", new StreamReader(client.GetStream()).ReadLine());
+                }
+                Assert.True(push.Join(TimeSpan.FromSeconds(30)));
+                Assert.Equal("", answer);
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = systemProxy;
+                proxy.Stop();
+            }
         }
 
         private static int Held(string answer)
