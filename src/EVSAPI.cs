@@ -18,6 +18,8 @@ namespace Sync
 
         internal FormProgressforVersion formProgressVersion;
 
+        private bool versionOutputEnded;
+
         public EVSAPI()
         {
         }
@@ -83,6 +85,8 @@ namespace Sync
                     pEVSExepp.Refresh();
                     Application.DoEvents();
                 }
+                // Waits for the asynchronous readers to deliver the last lines of output.
+                pEVSExepp.WaitForExit();
                 pstartInfo = null;
                 string toreturn = tempOutPutReadLine;
                 tempOutPutReadLine = "";
@@ -145,6 +149,7 @@ namespace Sync
                     server_details_OutputDataReceivedforVersion;
                 pEVSExepp.ErrorDataReceived +=
                     server_details_ErrorDataReceived;
+                versionOutputEnded = false;
                 pEVSExepp.Start();
                 //adding this so that we can know the id of the process and accordingly
                 //kill it if needed
@@ -157,6 +162,12 @@ namespace Sync
                 {
                     Thread.Sleep(10);
                     pEVSExepp.Refresh();
+                    Application.DoEvents();
+                }
+                // Keeps pumping messages until the progress handler has had the last line of output.
+                while (!versionOutputEnded)
+                {
+                    Thread.Sleep(10);
                     Application.DoEvents();
                 }
                 pstartInfo = null;
@@ -192,9 +203,13 @@ namespace Sync
         /// <param name="e"></param>
         private void server_details_OutputDataReceivedforVersion(object sender, DataReceivedEventArgs e)
         {
+            if (e.Data == null)
+            {
+                versionOutputEnded = true;
+            }
             try
             {
-                Process.GetProcessById((int)formProgressVersion.Tag);
+                Process.GetProcessById((int)formProgressVersion.Tag).Dispose();
             }
             catch (ArgumentException)
             {
