@@ -312,8 +312,11 @@ namespace Sync {
 			CornerRadius, CornerRadius, 90, 90);
 				gfxPath.CloseAllFigures();
 
-				gfx.FillPath(new SolidBrush(FillColor), gfxPath);
+				using(SolidBrush fillBrush = new SolidBrush(FillColor)) {
+					gfx.FillPath(fillBrush, gfxPath);
+				}
 				gfx.DrawPath(DrawPen, gfxPath);
+				gfxPath.Dispose();
 			} catch(Exception) {
 				throw;
 			};
@@ -331,6 +334,7 @@ namespace Sync {
 			if(rectFormLogo.Width > 0 && rectFormLogo.Height > 0) {
 				SolidBrush brush = new SolidBrush(Color.FromArgb(251, 253, 254));
 				e.Graphics.FillRectangle(brush, rectFormLogo);
+				brush.Dispose();
 			}
 
 
@@ -343,6 +347,7 @@ namespace Sync {
 			Graphics objgraphics = this.CreateGraphics();
 
 			DrawRoundedRectangle(g, focusRect, 1, focusPen, Color.White);
+			focusPen.Dispose();
 
 
 			// Outlines the header area down to 40 px above the message label. With the designer
@@ -884,7 +889,7 @@ namespace Sync {
 			this.pictureBoxMessagebox.Size = new System.Drawing.Size(62, 30);
 			this.pictureBoxMessagebox.TabIndex = 0;
 			this.pictureBoxMessagebox.TabStop = false;
-			this.pictureBoxMessagebox.Visible = false;
+			this.pictureBoxMessagebox.Visible = true;
 			this.pictureBoxMessagebox.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictureBoxMessagebox_MouseDown);
 			// 
 			// labelMessagesText
