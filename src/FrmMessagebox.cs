@@ -45,7 +45,7 @@ namespace Sync {
 		/// <summary>
 		/// variable to hold the dialogResult of the ShowMessageBoxInThread method
 		/// </summary>
-		DialogResult dgResultFOrThreadedMsgBoxOnly;
+		DialogResult dgResultForThreadedMsgBoxOnly;
 
 		#region Windows Form Designer
 
@@ -73,8 +73,8 @@ namespace Sync {
 			FrmMessagebox frmMsgBox = new FrmMessagebox();
 
 			// Load the text and the caption
-			((Label)((FrmMessagebox)frmMsgBox).Controls["labelMessagesText"]).Text = text;
-			((Label)((FrmMessagebox)frmMsgBox).Controls["labelCaption"]).Text = caption;
+			((Label)frmMsgBox.Controls["labelMessagesText"]).Text = text;
+			((Label)frmMsgBox.Controls["labelCaption"]).Text = caption;
 
 			// Controls["..."] finds controls by their designer Name, so a renamed control makes
 			// the lookup return null and the cast line throw.
@@ -82,11 +82,11 @@ namespace Sync {
 				// OK uses the styled btnOk in the button panel; all picture-box buttons stay
 				// hidden.
 				case MessageBoxButtons.OK:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOk"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonCancel"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOkOnly"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonYes"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonNo"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOk"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonCancel"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOkOnly"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonYes"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonNo"]).Visible = false;
 
 					//Add the OK button to the flowlayout
 					frmMsgBox.btnOk.Location = new Point(455, 19);
@@ -98,11 +98,11 @@ namespace Sync {
 					break;
 
 				case MessageBoxButtons.YesNo:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOk"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonCancel"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOkOnly"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonYes"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonNo"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOk"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonCancel"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOkOnly"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonYes"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonNo"]).Visible = false;
 
 					frmMsgBox.btnYes.Text = LocalizationResourceManager.Instance.GetLocalizedString("BTN_YES");
 					frmMsgBox.btnNo.Text = LocalizationResourceManager.Instance.GetLocalizedString("BTN_NO");
@@ -119,11 +119,11 @@ namespace Sync {
 				// Every other button set, including YesNoCancel, RetryCancel and AbortRetryIgnore,
 				// gets only the picture-box OK and Cancel.
 				default:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOk"]).Visible = true;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonCancel"]).Visible = true;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonYes"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonNo"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOkOnly"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOk"]).Visible = true;
+					((PictureBox)frmMsgBox.Controls["buttonCancel"]).Visible = true;
+					((PictureBox)frmMsgBox.Controls["buttonYes"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonNo"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOkOnly"]).Visible = false;
 					break;
 			};
 
@@ -131,19 +131,19 @@ namespace Sync {
 			// them. None and any other value leave the image empty.
 			switch(icon) {
 				case MessageBoxIcon.Asterisk:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["pictureBoxMessagebox"]).Image = SystemIcons.Asterisk.ToBitmap();
+					((PictureBox)frmMsgBox.Controls["pictureBoxMessagebox"]).Image = SystemIcons.Asterisk.ToBitmap();
 					break;
 
 				case MessageBoxIcon.Error:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["pictureBoxMessagebox"]).Image = SystemIcons.Error.ToBitmap();
+					((PictureBox)frmMsgBox.Controls["pictureBoxMessagebox"]).Image = SystemIcons.Error.ToBitmap();
 					break;
 
 				case MessageBoxIcon.Exclamation:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["pictureBoxMessagebox"]).Image = SystemIcons.Exclamation.ToBitmap();
+					((PictureBox)frmMsgBox.Controls["pictureBoxMessagebox"]).Image = SystemIcons.Exclamation.ToBitmap();
 					break;
 
 				case MessageBoxIcon.Question:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["pictureBoxMessagebox"]).Image = SystemIcons.Question.ToBitmap();
+					((PictureBox)frmMsgBox.Controls["pictureBoxMessagebox"]).Image = SystemIcons.Question.ToBitmap();
 					break;
 			};
 
@@ -174,52 +174,52 @@ namespace Sync {
 			FrmMessagebox frmMsgBox = new FrmMessagebox();
 
 			// Load the text and the caption
-			((Label)((FrmMessagebox)frmMsgBox).Controls["labelMessagesText"]).Text = text;
-			((Label)((FrmMessagebox)frmMsgBox).Controls["labelCaption"]).Text = caption;
+			((Label)frmMsgBox.Controls["labelMessagesText"]).Text = text;
+			((Label)frmMsgBox.Controls["labelCaption"]).Text = caption;
 
 			switch (buttons) {
 				// Unlike Show, the threaded variant uses only the picture-box buttons, with
 				// buttonOKOnly for OK.
 				case MessageBoxButtons.OK:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOk"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonCancel"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonYes"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonNo"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOkOnly"]).Visible = true;
+					((PictureBox)frmMsgBox.Controls["buttonOk"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonCancel"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonYes"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonNo"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOkOnly"]).Visible = true;
 					break;
 
 				case MessageBoxButtons.YesNo:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOk"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonCancel"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOkOnly"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonYes"]).Visible = true;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonNo"]).Visible = true;
+					((PictureBox)frmMsgBox.Controls["buttonOk"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonCancel"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOkOnly"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonYes"]).Visible = true;
+					((PictureBox)frmMsgBox.Controls["buttonNo"]).Visible = true;
 					break;
 
 				default:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOk"]).Visible = true;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonCancel"]).Visible = true;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonYes"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonNo"]).Visible = false;
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["buttonOkOnly"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOk"]).Visible = true;
+					((PictureBox)frmMsgBox.Controls["buttonCancel"]).Visible = true;
+					((PictureBox)frmMsgBox.Controls["buttonYes"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonNo"]).Visible = false;
+					((PictureBox)frmMsgBox.Controls["buttonOkOnly"]).Visible = false;
 					break;
 			};
 
 			switch (icon) {
 				case MessageBoxIcon.Asterisk:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["pictureBoxMessagebox"]).Image = SystemIcons.Asterisk.ToBitmap();
+					((PictureBox)frmMsgBox.Controls["pictureBoxMessagebox"]).Image = SystemIcons.Asterisk.ToBitmap();
 					break;
 
 				case MessageBoxIcon.Error:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["pictureBoxMessagebox"]).Image = SystemIcons.Error.ToBitmap();
+					((PictureBox)frmMsgBox.Controls["pictureBoxMessagebox"]).Image = SystemIcons.Error.ToBitmap();
 					break;
 
 				case MessageBoxIcon.Exclamation:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["pictureBoxMessagebox"]).Image = SystemIcons.Exclamation.ToBitmap();
+					((PictureBox)frmMsgBox.Controls["pictureBoxMessagebox"]).Image = SystemIcons.Exclamation.ToBitmap();
 					break;
 
 				case MessageBoxIcon.Question:
-					((PictureBox)((FrmMessagebox)frmMsgBox).Controls["pictureBoxMessagebox"]).Image = SystemIcons.Question.ToBitmap();
+					((PictureBox)frmMsgBox.Controls["pictureBoxMessagebox"]).Image = SystemIcons.Question.ToBitmap();
 					break;
 			};
 
@@ -248,7 +248,7 @@ namespace Sync {
 
 			// The result is read from a field of the instance this method was called on, not from
 			// frmMsgBox, so calls on the same instance share it.
-			return dgResultFOrThreadedMsgBoxOnly;
+			return dgResultForThreadedMsgBoxOnly;
 		}
 
 		/// <summary>
@@ -264,7 +264,7 @@ namespace Sync {
 			frmMsgBox.BringToFront();
 			// ShowDialog runs its own modal loop on the worker thread and blocks until a handler
 			// sets DialogResult.
-			dgResultFOrThreadedMsgBoxOnly = frmMsgBox.ShowDialog();
+			dgResultForThreadedMsgBoxOnly = frmMsgBox.ShowDialog();
 
 			frmMsgBox.Close();
 		}
@@ -344,7 +344,6 @@ namespace Sync {
 			// 581 and row 239.
 			Rectangle focusRect = new Rectangle(-1, -1, this.Width + 1, this.Height + 1);
 			Pen focusPen = new Pen(Color.FromArgb(87, 87, 87));
-			Graphics objgraphics = this.CreateGraphics();
 
 			DrawRoundedRectangle(g, focusRect, 1, focusPen, Color.White);
 			focusPen.Dispose();
@@ -357,7 +356,6 @@ namespace Sync {
 			DrawRoundedRectangle(g, focusRect, 1, focusPen, Color.White);
 
 			focusPen.Dispose();
-			objgraphics.Dispose();
 		}
 
 		private void FrmMessagebox_MouseDown(object sender, MouseEventArgs e)
