@@ -24,19 +24,19 @@ namespace Sync
         {
         }
 
-        internal EVSAPI(FormProgressforVersion formprogree)
+        internal EVSAPI(FormProgressforVersion formProgress)
         {
-            formProgressVersion = formprogree;
+            formProgressVersion = formProgress;
         }
 
         internal static string ExecuteEvsExe(string StartInfoArguments)
         {
             tempOutPutReadLine = "";
-            using (Process pEVSExepp = new Process())
+            using (Process pEVSExe = new Process())
             {
                 ProcessStartInfo pstartInfo;
-                string strcpathcloud = PathEngine.GetSyncConfigFullFilePath(PathEngine.PathEngineValues.BriveDorUserName);
-                string strDedupAccnt = UserSettingsReaderWriter.GetConfigurationValue(strcpathcloud, ConfigurationKey.DedupAccount);
+                string strConfigPath = PathEngine.GetSyncConfigFullFilePath(PathEngine.PathEngineValues.BriveDorUserName);
+                string strDedupAccnt = UserSettingsReaderWriter.GetConfigurationValue(strConfigPath, ConfigurationKey.DedupAccount);
                 if (strDedupAccnt == "True")
                 {
                     TraceWriter.Write(TraceWriter.TraceType.INFORMATION, "[ExecuteEvsExe] Info: DEDUP ACCOUNT");
@@ -58,16 +58,16 @@ namespace Sync
                 pstartInfo.CreateNoWindow = true;
                 pstartInfo.StandardOutputEncoding = Encoding.UTF8;
 
-                pEVSExepp.StartInfo = pstartInfo;
-                pEVSExepp.OutputDataReceived +=
+                pEVSExe.StartInfo = pstartInfo;
+                pEVSExe.OutputDataReceived +=
                     server_details_OutputDataReceived;
-                pEVSExepp.ErrorDataReceived +=
+                pEVSExe.ErrorDataReceived +=
                     server_details_ErrorDataReceivedExecuteEvsExe;
 
                 try
                 {
                     tempOutPutReadLine = "";
-                    pEVSExepp.Start();
+                    pEVSExe.Start();
                 }
                 catch (Exception ex)
                 {
@@ -76,17 +76,17 @@ namespace Sync
                     return "";
                 }
 
-                pEVSExepp.BeginOutputReadLine();
-                pEVSExepp.BeginErrorReadLine();
+                pEVSExe.BeginOutputReadLine();
+                pEVSExe.BeginErrorReadLine();
 
-                while (!pEVSExepp.HasExited)
+                while (!pEVSExe.HasExited)
                 {
                     Thread.Sleep(10);
-                    pEVSExepp.Refresh();
+                    pEVSExe.Refresh();
                     Application.DoEvents();
                 }
                 // Waits for the asynchronous readers to deliver the last lines of output.
-                pEVSExepp.WaitForExit();
+                pEVSExe.WaitForExit();
                 pstartInfo = null;
                 string toreturn = tempOutPutReadLine;
                 tempOutPutReadLine = "";
@@ -117,11 +117,11 @@ namespace Sync
 
         internal string ExecuteEvsExeForVersion(string Userid, string Password, string StartInfoArguments)
         {
-            using (Process pEVSExepp = new Process())
+            using (Process pEVSExe = new Process())
             {
                 ProcessStartInfo pstartInfo;
-                string strcpathcloud = PathEngine.GetSyncConfigFullFilePath(PathEngine.PathEngineValues.BriveDorUserName);
-                string strDedupAccnt = UserSettingsReaderWriter.GetConfigurationValue(strcpathcloud, ConfigurationKey.DedupAccount);
+                string strConfigPath = PathEngine.GetSyncConfigFullFilePath(PathEngine.PathEngineValues.BriveDorUserName);
+                string strDedupAccnt = UserSettingsReaderWriter.GetConfigurationValue(strConfigPath, ConfigurationKey.DedupAccount);
                 if (strDedupAccnt == "True")
                 {
                     TraceWriter.Write(TraceWriter.TraceType.INFORMATION, "[ExecuteEvsExeForVersion] Info: DEDUP ACCOUNT");
@@ -144,24 +144,24 @@ namespace Sync
                 pstartInfo.StandardOutputEncoding = Encoding.UTF8;
                 pstartInfo.StandardErrorEncoding = Encoding.UTF8;
 
-                pEVSExepp.StartInfo = pstartInfo;
-                pEVSExepp.OutputDataReceived +=
+                pEVSExe.StartInfo = pstartInfo;
+                pEVSExe.OutputDataReceived +=
                     server_details_OutputDataReceivedforVersion;
-                pEVSExepp.ErrorDataReceived +=
+                pEVSExe.ErrorDataReceived +=
                     server_details_ErrorDataReceived;
                 versionOutputEnded = false;
-                pEVSExepp.Start();
+                pEVSExe.Start();
                 //adding this so that we can know the id of the process and accordingly
                 //kill it if needed
-                formProgressVersion.Tag = pEVSExepp.Id;
+                formProgressVersion.Tag = pEVSExe.Id;
 
-                pEVSExepp.BeginOutputReadLine();
-                pEVSExepp.BeginErrorReadLine();
+                pEVSExe.BeginOutputReadLine();
+                pEVSExe.BeginErrorReadLine();
 
-                while (!pEVSExepp.HasExited)
+                while (!pEVSExe.HasExited)
                 {
                     Thread.Sleep(10);
-                    pEVSExepp.Refresh();
+                    pEVSExe.Refresh();
                     Application.DoEvents();
                 }
                 // Keeps pumping messages until the progress handler has had the last line of output.
@@ -173,7 +173,7 @@ namespace Sync
                 pstartInfo = null;
                 try
                 {
-                    return pEVSExepp.StandardOutput.ReadToEnd().Trim();
+                    return pEVSExe.StandardOutput.ReadToEnd().Trim();
                 }
                 catch (Exception)
                 {
@@ -236,7 +236,7 @@ namespace Sync
                 return;
             }
 
-            if (e.Data != null && e.Data.ToString().Contains("<"))
+            if (e.Data != null && e.Data.Contains("<"))
             {
                 try
                 {
@@ -253,7 +253,7 @@ namespace Sync
 
                     //get the xml string
                     XmlDocument doc = new XmlDocument();
-                    doc.LoadXml(e.Data.ToString());
+                    doc.LoadXml(e.Data);
 
                     if (formProgressVersion.ProgressBarVersion.InvokeRequired)
                     {
