@@ -86,8 +86,8 @@ namespace Sync
                     WebRequest.DefaultWebProxy = proxy;
                 }
 
-                UriBuilder AdeUrl = new UriBuilder("https", Sync.Properties.Resources.VideoConversionUrl);
-                string strScriptPath = AdeUrl.ToString();
+                UriBuilder scriptUrl = new UriBuilder("https", Sync.Properties.Resources.VideoConversionUrl);
+                string strScriptPath = scriptUrl.ToString();
 
 
                 HttpWebRequest objWebRequest = (HttpWebRequest)WebRequest.Create(strScriptPath);
@@ -110,12 +110,12 @@ namespace Sync
                     strPostData += System.Web.HttpUtility.UrlEncode(Paths[i]);
                 }
 
-                string temp = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.EncryptionKey);
+                string encryptionKey = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.EncryptionKey);
 
-                if (temp != "DEFAULT")
+                if (encryptionKey != "DEFAULT")
                 {
                     strPostData += "&pvtkey=";
-                    strPostData += System.Web.HttpUtility.UrlEncode(temp);
+                    strPostData += System.Web.HttpUtility.UrlEncode(encryptionKey);
                 }
 
                 //Encoding to byte
@@ -154,7 +154,7 @@ namespace Sync
         {
             try
             {
-                ServicePointManager.ServerCertificateValidationCallback = delegate(object param0, X509Certificate param1, X509Chain param2, SslPolicyErrors param3) { return param3 == SslPolicyErrors.None; };
+                ServicePointManager.ServerCertificateValidationCallback = delegate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) { return sslPolicyErrors == SslPolicyErrors.None; };
                 
                 bool TLV1working = true;
                 try
@@ -180,17 +180,17 @@ namespace Sync
                 string proxytype = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxySettings);
                 if (proxytype == ConfigurationValue.Manual.ToString() || proxytype == ConfigurationValue.AutoDetect.ToString())
                 {
-                    string username = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy);
-                    string password1 = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy);
+                    string proxyUserName = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.UserIdforProxy);
+                    string proxyPassword = UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.PasswordforProxy);
                     WebProxy proxy = new System.Net.WebProxy(UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyServer) + ":" + UserSettingsReaderWriter.GetConfigurationValue(ConfigPath, ConfigurationKey.ProxyPort));
                     WebRequest.DefaultWebProxy = proxy;
-                    if (username == ConfigurationKey.NoFileorKey.ToString() || password1 == ConfigurationKey.NoFileorKey.ToString())
+                    if (proxyUserName == ConfigurationKey.NoFileorKey.ToString() || proxyPassword == ConfigurationKey.NoFileorKey.ToString())
                     {
                         UserSettingsReaderWriter.SetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword, "False");
                     }
                     else
                     {
-                        if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password1))
+                        if (string.IsNullOrEmpty(proxyUserName) || string.IsNullOrEmpty(proxyPassword))
                         {
                             UserSettingsReaderWriter.SetConfigurationValue(ConfigPath, ConfigurationKey.ProxyrequiresPassword, "False");
                         }
@@ -202,8 +202,8 @@ namespace Sync
                         }
                     }
                 }
-                UriBuilder AdeUrl = new UriBuilder("https", urlToCall);
-                string strScriptPath = AdeUrl.ToString();
+                UriBuilder scriptUrl = new UriBuilder("https", urlToCall);
+                string strScriptPath = scriptUrl.ToString();
                 //ignoring / at the end of the url
                 strScriptPath = strScriptPath.TrimEnd(new char[] { '/' });
 
@@ -576,10 +576,10 @@ namespace Sync
 
         byte[] GetClientCertificate()
         {
-            string strEncryptedSSLFit = "BoFxpzdQH84UTHMgrOWsxnw+Ds/m9Prs4uekZv6bx9a1AvXzus1aTz/ZdRnmfAdotuHYuBgFjvV1TqqLmZd1/0x0M8z4k4PtPNHKP3v1rQ7koZLeBGw1kakDaK+fEIaU+0iOjN5qAVfdC49sa1rtDphhSRW8WtlYCJiCuOAewsCLQ/YHvdKs+eT3FfCbb3M7BwHRhA+6hoXc5LhfFaZ5cHn6JbP576R5kw7+bHnxaJ3blpcT2Q+uqwJWTeM+HVjGWZz68OEhCq9aEHmMwH4rUcN2sVOitLo8H/YBrRZSzDi5WKI9Hgw8WU1T/YpuFYKZf+Ovjg6K44Kvs971LMF3DI9GTyq6Jxo4NCKasF5IJTz2O7/5PVF2KIobkzGz63by7/1ENlIz4oJVAgby0vcNaNikHeVX3J6ah3ThVyLmGGTDanUSW5WPGmgrhVhb9TclKOcDWyhoA9OtPXisV0+qXep77X6xl+ej622I1enEUZi54FfJvFhOIkMZquW6Y71bkiKNkFvPKFz+p2snTS+l6x/7clXq7HkPa+ZAW8f7DOh8y/LUGNotGHVH2rq15ViTiMT6ce3VbjV3uQkgn3XA+dhlFRbmaeV3FhPIPGV1lW6TkwHHuBnCQrWhmuOh55xkXWsU/V1EmSvXtEAwylHam8sTF7wNAsoDAw2Y8Sfem5EhdnbhuqKRk9snc0SxSG887qjiGBQl12YPWF0lwZuW1n6nDsvy0yXLFu0jk25eSDlUlys4o19RJpDVBc9CUYIS+hLdk7ed5RXYZ0dgOARqSR26zhyV/QJSd59HMdihv3vbb9LYnBqCUqgtSlQRHLrbhWLZXN9gDJH0dCwwTdEPDWFdfjmf4hfqaeY3KTaU4hD6ZqDP/JISRBSv0+W9Hh1veb7h9wjAjzfSyzHMDU8oaUEMdXTck4bk3vAssiSTYKv0S3UEsSgctQCsmV7XqmwglzomZIh97Va4wasYGdeTck80N4IsKBrzcC3M2Z75LpV5nHCyqQgUm9rG4/gBnZmU57DBM+uIbqm7UhfxThvxvHuj816NQNQBvm+hVSSR2nEjR76MKC4/kzZDu32wkUMCr46i7ac29749tJUxAF7//5GcyWbT15/nc9hkmQZLDcYTEftRkWsaRS0YJ1rYsEldUBlEY9RC+kVV/5i1GC/4lmGFy+Fi5y8A87vM3DX2U/c3/mdP0nHan/2Go2Gmf5PqtHXShm3/ipAFDxXFr5AYhEu4W0osl1DpyQxdqhgD5Eex4zoKpAQiX3STIYrh5pKmdS1HUBB+Z3Qo/+fmbzFp4nfuImW959iSOb7OvqL63WNjzmU9pkhvlMMs1cGm/F7bnbxhs50HnXECoW/639gJTmLR0d7/NCBdhhlu5bSehZtiZYYl7CDeb013M1wjhLGenipHrOAVoQsC5XpjbuKAux+l5iH/Y1k6+Ig+dO0jTR6ikTWPisRtzsbdUf3BCbKyuxSa+5lT2j78NYDfilkMoftorD/Zzm+fqdssgXbN1/nfOzJOvwlFhmScLG1rN59WpyPfOaZpNmfCfQfpQM6YmssKp/cD8xUfIZ1REQs8qbvTHVur9HMh1/1tG8Y5qtPmvHN+tdSfUDt3e7iwPox4u9PrSpwenx3yD1rx9SRfmPaQMyk6J4284s71rHNqWRTuYjW3vf9SIcEgNr7VqxMiVzaFkZTtCk6nY1OBCXHo+NeiNyS9mVxkMMQCR0Ts1u9hSL2EP6attn9aSwYnS8evznigsV6uPwhiCQoKUqlJ6hnYqRwesux4Sy1IRyaiW1lEtFhdPXID2//7/SO5BS8MyFgyG2eGDoQxfD4Oz+b0+uzi56Rm/pvH1tiq7wNZJGOya4CshuQYkTsUFyiTaB5BTtyYpsnUzQ1wJ/Te/LjNJ8698ABr7kUEFanhiekh/vut0KeZzJeDPMm7MCy7qOCOV2tRer+dgtmfUDF89pPiksSAuGtwBDN/5Vy/y/e3v/vUDAxtQB7Ct7NZp6baoaBYrZSgXUvf5gseqLAPo96hStSbSFICOKjgxf8wP+RMiGtBuRKKH2bLS4yzvSKlmqYJzSYjliBY0kZvB1KLwGXF/A6DChtxpD+Atw7ZrLdybRhXoI1rPjRibMyrQMBaZcP+0c5p2eWpS7E9hcJO70ve/YIJTpqezb+S706uG87I0Lgb6xHzyIMRvMY2jq5I/BV8A370OiCAHk7cWFb2MNs0y24cgVsQCSHLeeIx+yHROheWVynR/B79weVFpttx2kJwTnXNj0GfEvaHTJLJTqgKCm9gxgax/LedILp5pzkjZZ5yun0RS3FXI5drGP5xrVKIEUN4WzlhG/CE3UGpWd/B1Po4oRggQa7YUWLwWr0tWd2d8is574zkqfILLZP0rlrbVsv6x/KtDbBoT+DbtS3VyUl6AO237e0vlVpPbU4lRCWlnNYIsv3IMvprGKlfTOhc2GpLJtLf71NH/LvsONVpDO21/aWWJQrNJwDDt8xmW9S4ARkbbLE16oTlfn8+/Y5uz3ICDX5E3RozASQdRx8F5jxJ7ddeR9i/gS43FgWLNqQdZB3eutFQ38x3n7f5fYwXICenzyubBosn7Qz5q8UazAnvDyxxiXExevMyBhotj8aqxFbc1v12K/S/8EXOIaqkAPp0XgufBs7Mz4MkoiY7Wq9e229sMUN1opMXc3PNqOKNCRvafTb+1si33qNh9roUj9qUILX1eW7l76j8U7t2uU5fZRWg3g3C2iJJS5SfweJoifAUw9pE3XhmR8EfWpdXDOqQNRcPMt4qQSDml/AXgts4BSRgfSVcckIoLqmmV1q2XEsOJOKIYTF6MfPkapPEx03sPtZ5kjCmS6VMGnjjXxUtChY8h9SrvH8ipBGZ1dZSczeX5b/bAB8ONThAaU8DKkqn+XyIoX2veAXdQNc3T/JHHd6pa6C4RQxQworWtj1Da7V0tBh3PVTLuPqVxPi3Sbo14BTKqp8cILrcM8F3v0+SENZSDJXdMRZDNarRSvPMES5c4NTspzOVoiH5//Aay/nBx/YgLG8zF/4zrekc9EdvVEYwIq4hbuX5D/uQn07q/3rdBd35W62u+RmuTazCy8PRWrBWcpcnMhobO19uhPRkJEN65ZOMbUneo1VTgD5KyccpUbqNpbavIGXPX3hpqStiQkUIBFd1AxFKQoC0fZ3MqolsNglu+Zt8yH6ZxwngCc/QoVr6K4l5MWA3osJn7/QeR6ZB0LKOza+ZsGCXd9VioAArf8mGZFPXhmCl8qzaKH5uzCezbmHFM04RbC/0nhUmAf6TsPNBbxQu8Lc9X60hVGzMHugjN3E3+DntJv6rvBSq3KUoZBbQF+AP6X1397qXHp1F7w68oXARY3N2gfvCIQlkXMtIKWuKUxfBm4tNCjcgE6GDHAzk1RkZwyvLGfn0GLBcK6UAlqxd+z7e73SQeeiAdLVtaL9YB04Kq3Vh5jIO2dk85J8lMuk3jzTM7Inx6FUZTXX0yYXjwpZswrPxDfQXuJZ4Ek9vhwHl4hPjPrF4zKW1A/ZO8J1fLV7Z3w2n83nrCRyLVm5Gi7DPkybxkBHhpRJlZbZfv4TnQGQM0d+E0h8AWRJc1lFdkDMSULdlrQr0+vM2U9zsq3omMM7KdwncRiXJf1BE+9UbjGoIN3Cm1I6CxoScIXngUsFWBoDTYNm4l6YrrZTQS2JVK+xyDATDOxa1fVbbRrG7IZ1JULAh4/bOs3jj5ng5S9bK8L7GmZhrOM7Uw3poE5yYDtF2CQqXQMggKgWPFsj7DaUVlb41CCk/suMs2xbNJBoxNl72NIarOaXwFWaw7azxoZ0vojni0ZdmrI1ijfVBCmzQO7e9X4NQfA1X2W/XQrrX3aoQ1/9DXl8Zi05+O20LH2n0XoFvzfKFdUqGZBCeaiMlLW8GAohPESYNFjr9kCJnAgoZ40mgbkqJ071Pq+rJ92DuKouWvts7k80Qbp5BwUOyG3X9jUFBER87FDX2I6gqVZk01l6Y0bvVrmnZegvICuhkBhcTx3R0rtTIEaz3x/xPxeHPM59xdZ1MirfDBo+kPeK15wDTyjKq8ATbS1wbPwyUc1FpYJ+cy/IENha/NCzudcUAULzIiHkoDSpSUoPJRG575pCcVwGUYsnNKGw02XixnV749/doZNHu1MAS2/ocyDtAKMgZLbq5ZrDXwSGw0/RN8suaHR42MMDiSRhkN/r7RH7CTFYvkVrHui/inueaP921VTC6TzvSDhK/leA2nHnn/Pc3WAiOk6RARP42GqEIC6IcHLfHFYO402mF4fzNzGdVo/EuW95INbqDMI7ZFg==";
+            string strEncryptedCertificate = "BoFxpzdQH84UTHMgrOWsxnw+Ds/m9Prs4uekZv6bx9a1AvXzus1aTz/ZdRnmfAdotuHYuBgFjvV1TqqLmZd1/0x0M8z4k4PtPNHKP3v1rQ7koZLeBGw1kakDaK+fEIaU+0iOjN5qAVfdC49sa1rtDphhSRW8WtlYCJiCuOAewsCLQ/YHvdKs+eT3FfCbb3M7BwHRhA+6hoXc5LhfFaZ5cHn6JbP576R5kw7+bHnxaJ3blpcT2Q+uqwJWTeM+HVjGWZz68OEhCq9aEHmMwH4rUcN2sVOitLo8H/YBrRZSzDi5WKI9Hgw8WU1T/YpuFYKZf+Ovjg6K44Kvs971LMF3DI9GTyq6Jxo4NCKasF5IJTz2O7/5PVF2KIobkzGz63by7/1ENlIz4oJVAgby0vcNaNikHeVX3J6ah3ThVyLmGGTDanUSW5WPGmgrhVhb9TclKOcDWyhoA9OtPXisV0+qXep77X6xl+ej622I1enEUZi54FfJvFhOIkMZquW6Y71bkiKNkFvPKFz+p2snTS+l6x/7clXq7HkPa+ZAW8f7DOh8y/LUGNotGHVH2rq15ViTiMT6ce3VbjV3uQkgn3XA+dhlFRbmaeV3FhPIPGV1lW6TkwHHuBnCQrWhmuOh55xkXWsU/V1EmSvXtEAwylHam8sTF7wNAsoDAw2Y8Sfem5EhdnbhuqKRk9snc0SxSG887qjiGBQl12YPWF0lwZuW1n6nDsvy0yXLFu0jk25eSDlUlys4o19RJpDVBc9CUYIS+hLdk7ed5RXYZ0dgOARqSR26zhyV/QJSd59HMdihv3vbb9LYnBqCUqgtSlQRHLrbhWLZXN9gDJH0dCwwTdEPDWFdfjmf4hfqaeY3KTaU4hD6ZqDP/JISRBSv0+W9Hh1veb7h9wjAjzfSyzHMDU8oaUEMdXTck4bk3vAssiSTYKv0S3UEsSgctQCsmV7XqmwglzomZIh97Va4wasYGdeTck80N4IsKBrzcC3M2Z75LpV5nHCyqQgUm9rG4/gBnZmU57DBM+uIbqm7UhfxThvxvHuj816NQNQBvm+hVSSR2nEjR76MKC4/kzZDu32wkUMCr46i7ac29749tJUxAF7//5GcyWbT15/nc9hkmQZLDcYTEftRkWsaRS0YJ1rYsEldUBlEY9RC+kVV/5i1GC/4lmGFy+Fi5y8A87vM3DX2U/c3/mdP0nHan/2Go2Gmf5PqtHXShm3/ipAFDxXFr5AYhEu4W0osl1DpyQxdqhgD5Eex4zoKpAQiX3STIYrh5pKmdS1HUBB+Z3Qo/+fmbzFp4nfuImW959iSOb7OvqL63WNjzmU9pkhvlMMs1cGm/F7bnbxhs50HnXECoW/639gJTmLR0d7/NCBdhhlu5bSehZtiZYYl7CDeb013M1wjhLGenipHrOAVoQsC5XpjbuKAux+l5iH/Y1k6+Ig+dO0jTR6ikTWPisRtzsbdUf3BCbKyuxSa+5lT2j78NYDfilkMoftorD/Zzm+fqdssgXbN1/nfOzJOvwlFhmScLG1rN59WpyPfOaZpNmfCfQfpQM6YmssKp/cD8xUfIZ1REQs8qbvTHVur9HMh1/1tG8Y5qtPmvHN+tdSfUDt3e7iwPox4u9PrSpwenx3yD1rx9SRfmPaQMyk6J4284s71rHNqWRTuYjW3vf9SIcEgNr7VqxMiVzaFkZTtCk6nY1OBCXHo+NeiNyS9mVxkMMQCR0Ts1u9hSL2EP6attn9aSwYnS8evznigsV6uPwhiCQoKUqlJ6hnYqRwesux4Sy1IRyaiW1lEtFhdPXID2//7/SO5BS8MyFgyG2eGDoQxfD4Oz+b0+uzi56Rm/pvH1tiq7wNZJGOya4CshuQYkTsUFyiTaB5BTtyYpsnUzQ1wJ/Te/LjNJ8698ABr7kUEFanhiekh/vut0KeZzJeDPMm7MCy7qOCOV2tRer+dgtmfUDF89pPiksSAuGtwBDN/5Vy/y/e3v/vUDAxtQB7Ct7NZp6baoaBYrZSgXUvf5gseqLAPo96hStSbSFICOKjgxf8wP+RMiGtBuRKKH2bLS4yzvSKlmqYJzSYjliBY0kZvB1KLwGXF/A6DChtxpD+Atw7ZrLdybRhXoI1rPjRibMyrQMBaZcP+0c5p2eWpS7E9hcJO70ve/YIJTpqezb+S706uG87I0Lgb6xHzyIMRvMY2jq5I/BV8A370OiCAHk7cWFb2MNs0y24cgVsQCSHLeeIx+yHROheWVynR/B79weVFpttx2kJwTnXNj0GfEvaHTJLJTqgKCm9gxgax/LedILp5pzkjZZ5yun0RS3FXI5drGP5xrVKIEUN4WzlhG/CE3UGpWd/B1Po4oRggQa7YUWLwWr0tWd2d8is574zkqfILLZP0rlrbVsv6x/KtDbBoT+DbtS3VyUl6AO237e0vlVpPbU4lRCWlnNYIsv3IMvprGKlfTOhc2GpLJtLf71NH/LvsONVpDO21/aWWJQrNJwDDt8xmW9S4ARkbbLE16oTlfn8+/Y5uz3ICDX5E3RozASQdRx8F5jxJ7ddeR9i/gS43FgWLNqQdZB3eutFQ38x3n7f5fYwXICenzyubBosn7Qz5q8UazAnvDyxxiXExevMyBhotj8aqxFbc1v12K/S/8EXOIaqkAPp0XgufBs7Mz4MkoiY7Wq9e229sMUN1opMXc3PNqOKNCRvafTb+1si33qNh9roUj9qUILX1eW7l76j8U7t2uU5fZRWg3g3C2iJJS5SfweJoifAUw9pE3XhmR8EfWpdXDOqQNRcPMt4qQSDml/AXgts4BSRgfSVcckIoLqmmV1q2XEsOJOKIYTF6MfPkapPEx03sPtZ5kjCmS6VMGnjjXxUtChY8h9SrvH8ipBGZ1dZSczeX5b/bAB8ONThAaU8DKkqn+XyIoX2veAXdQNc3T/JHHd6pa6C4RQxQworWtj1Da7V0tBh3PVTLuPqVxPi3Sbo14BTKqp8cILrcM8F3v0+SENZSDJXdMRZDNarRSvPMES5c4NTspzOVoiH5//Aay/nBx/YgLG8zF/4zrekc9EdvVEYwIq4hbuX5D/uQn07q/3rdBd35W62u+RmuTazCy8PRWrBWcpcnMhobO19uhPRkJEN65ZOMbUneo1VTgD5KyccpUbqNpbavIGXPX3hpqStiQkUIBFd1AxFKQoC0fZ3MqolsNglu+Zt8yH6ZxwngCc/QoVr6K4l5MWA3osJn7/QeR6ZB0LKOza+ZsGCXd9VioAArf8mGZFPXhmCl8qzaKH5uzCezbmHFM04RbC/0nhUmAf6TsPNBbxQu8Lc9X60hVGzMHugjN3E3+DntJv6rvBSq3KUoZBbQF+AP6X1397qXHp1F7w68oXARY3N2gfvCIQlkXMtIKWuKUxfBm4tNCjcgE6GDHAzk1RkZwyvLGfn0GLBcK6UAlqxd+z7e73SQeeiAdLVtaL9YB04Kq3Vh5jIO2dk85J8lMuk3jzTM7Inx6FUZTXX0yYXjwpZswrPxDfQXuJZ4Ek9vhwHl4hPjPrF4zKW1A/ZO8J1fLV7Z3w2n83nrCRyLVm5Gi7DPkybxkBHhpRJlZbZfv4TnQGQM0d+E0h8AWRJc1lFdkDMSULdlrQr0+vM2U9zsq3omMM7KdwncRiXJf1BE+9UbjGoIN3Cm1I6CxoScIXngUsFWBoDTYNm4l6YrrZTQS2JVK+xyDATDOxa1fVbbRrG7IZ1JULAh4/bOs3jj5ng5S9bK8L7GmZhrOM7Uw3poE5yYDtF2CQqXQMggKgWPFsj7DaUVlb41CCk/suMs2xbNJBoxNl72NIarOaXwFWaw7azxoZ0vojni0ZdmrI1ijfVBCmzQO7e9X4NQfA1X2W/XQrrX3aoQ1/9DXl8Zi05+O20LH2n0XoFvzfKFdUqGZBCeaiMlLW8GAohPESYNFjr9kCJnAgoZ40mgbkqJ071Pq+rJ92DuKouWvts7k80Qbp5BwUOyG3X9jUFBER87FDX2I6gqVZk01l6Y0bvVrmnZegvICuhkBhcTx3R0rtTIEaz3x/xPxeHPM59xdZ1MirfDBo+kPeK15wDTyjKq8ATbS1wbPwyUc1FpYJ+cy/IENha/NCzudcUAULzIiHkoDSpSUoPJRG575pCcVwGUYsnNKGw02XixnV749/doZNHu1MAS2/ocyDtAKMgZLbq5ZrDXwSGw0/RN8suaHR42MMDiSRhkN/r7RH7CTFYvkVrHui/inueaP921VTC6TzvSDhK/leA2nHnn/Pc3WAiOk6RARP42GqEIC6IcHLfHFYO402mF4fzNzGdVo/EuW95INbqDMI7ZFg==";
 
-            string strDecryptedSSLFit = EncryptionDecryption.Decrypt(strEncryptedSSLFit, "TDS_NOHASH");
-            return Convert.FromBase64String(strDecryptedSSLFit);                       
+            string strDecryptedCertificate = EncryptionDecryption.Decrypt(strEncryptedCertificate, "TDS_NOHASH");
+            return Convert.FromBase64String(strDecryptedCertificate);                       
         } 
     }
 }
