@@ -110,8 +110,7 @@ namespace Sync
 
             private string SingleStatusReadFromUncheckedXMLListWhereAndWhat(string xmlPath, string keyFilePath)
             {
-                string keyValue = MainReaderWriterofConfigurationFiles.Read(xmlPath, keyFilePath);
-                return keyValue;
+                return MainReaderWriterofConfigurationFiles.Read(xmlPath, keyFilePath);
             }
 
 
@@ -123,8 +122,7 @@ namespace Sync
             {
                 try
                 {
-                    string Configurationfilepath = xmlPath;
-                    MainReaderWriterofConfigurationFiles.Write(Configurationfilepath, keyFilePath, statusOfFile);
+                    MainReaderWriterofConfigurationFiles.Write(xmlPath, keyFilePath, statusOfFile);
                     return true;
 
                 }
@@ -411,17 +409,17 @@ namespace Sync
                         {
                             if (config.AppSettings.Settings.AllKeys[i] != "©")
                             {
-                                string presenKey = config.AppSettings.Settings.AllKeys[i];
-                                readDictionary.Add(presenKey, config.AppSettings.Settings[presenKey].Value);
+                                string presentKey = config.AppSettings.Settings.AllKeys[i];
+                                readDictionary.Add(presentKey, config.AppSettings.Settings[presentKey].Value);
                             }
                         }
                     }
-                    catch (ConfigurationErrorsException cofigException)
+                    catch (ConfigurationErrorsException configException)
                     {
-                        TraceWriter.Write(TraceWriter.TraceType.FAILURE, "FullListWhereAndWhat(1) : " + cofigException.Message + System.Environment.NewLine + cofigException.StackTrace);
+                        TraceWriter.Write(TraceWriter.TraceType.FAILURE, "FullListWhereAndWhat(1) : " + configException.Message + System.Environment.NewLine + configException.StackTrace);
                         // Unlike Read and Write, this path deletes a root-less file instead of
                         // restoring the .bak, so the list comes back empty after the next pass.
-                        if (cofigException.Message.Contains("Root element is missing"))
+                        if (configException.Message.Contains("Root element is missing"))
                         {
                             try
                             {
@@ -543,7 +541,7 @@ namespace Sync
                     if (retryCounter == 2 && !backupUsed)
                     {
                         //Attempt Backup now.
-                        TraceWriter.Write(TraceWriter.TraceType.FAILURE, $"Restoring backup after {3} failed attempts.");
+                        TraceWriter.Write(TraceWriter.TraceType.FAILURE, "Restoring backup after 3 failed attempts.");
                         backupUsed = TryRestoreBackup(configurationFilePath);
                     }
 
