@@ -24,11 +24,11 @@ namespace Sync
         {
             if (cipherstring.Length > 0)
             {
-                byte[] abyt;
-                byte[] abyt2;
+                byte[] abytCipher;
+                byte[] abytKey;
                 try
                 {
-                    abyt = Convert.FromBase64String(cipherstring);
+                    abytCipher = Convert.FromBase64String(cipherstring);
                 }
                 catch (FormatException)
                 {
@@ -44,28 +44,28 @@ namespace Sync
                     {
                         MD5CryptoServiceProvider objhashMD5 = new MD5CryptoServiceProvider();
 
-                        abyt2 = objhashMD5.ComputeHash(Encoding.UTF8.GetBytes(strKey));
+                        abytKey = objhashMD5.ComputeHash(Encoding.UTF8.GetBytes(strKey));
                         objhashMD5.Clear();
                     }
                     catch (Exception e1)
                     {
                         TraceWriter.Write(TraceWriter.TraceType.FAILURE, "Caught Decrypt() \n" + e1.Message + "\n" + e1.StackTrace);
-                        abyt2 = Encoding.UTF8.GetBytes(strKey);
+                        abytKey = Encoding.UTF8.GetBytes(strKey);
                     }
                 }
                 else
                 {
-                    abyt2 = Encoding.UTF8.GetBytes(strKey);
+                    abytKey = Encoding.UTF8.GetBytes(strKey);
                 }
 
                 TripleDESCryptoServiceProvider objTdescsp = new TripleDESCryptoServiceProvider();
-                objTdescsp.Key = abyt2;
+                objTdescsp.Key = abytKey;
                 objTdescsp.Mode = CipherMode.ECB;
                 objTdescsp.Padding = PaddingMode.PKCS7;
 
                 ICryptoTransform crypt2 = objTdescsp.CreateDecryptor();
 
-                byte[] buffer2 = crypt2.TransformFinalBlock(abyt, 0, abyt.Length);
+                byte[] buffer2 = crypt2.TransformFinalBlock(abytCipher, 0, abytCipher.Length);
                 objTdescsp.Clear();
                 return Encoding.UTF8.GetString(buffer2);
             }
@@ -86,7 +86,7 @@ namespace Sync
         {
             if (Toencrypt.Length > 0)
             {
-                byte[] abyt2;
+                byte[] abytKey;
                 byte[] abytToBeEncrypted = Encoding.UTF8.GetBytes(Toencrypt);
 
                 const bool useHashing = true;
@@ -98,22 +98,22 @@ namespace Sync
                     try
                     {
                         MD5CryptoServiceProvider objhashMD5 = new MD5CryptoServiceProvider();
-                        abyt2 = objhashMD5.ComputeHash(Encoding.UTF8.GetBytes(strKey));
+                        abytKey = objhashMD5.ComputeHash(Encoding.UTF8.GetBytes(strKey));
                         objhashMD5.Clear();
                     }
                     catch (Exception e1)
                     {
                         TraceWriter.Write(TraceWriter.TraceType.FAILURE, "Caught Encrypt() \n" + e1.Message + "\n" + e1.StackTrace);
-                        abyt2 = Encoding.UTF8.GetBytes(strKey);
+                        abytKey = Encoding.UTF8.GetBytes(strKey);
                     }
                 }
                 else
                 {
-                    abyt2 = Encoding.UTF8.GetBytes(strKey);
+                    abytKey = Encoding.UTF8.GetBytes(strKey);
                 }
 
                 TripleDESCryptoServiceProvider objTdescsp = new TripleDESCryptoServiceProvider();
-                objTdescsp.Key = abyt2;
+                objTdescsp.Key = abytKey;
                 objTdescsp.Mode = CipherMode.ECB;
                 objTdescsp.Padding = PaddingMode.PKCS7;
 

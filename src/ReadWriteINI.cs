@@ -47,7 +47,7 @@ namespace Sync
             StringBuilder temp = new StringBuilder(255);
             // The default "" means a missing key, section or file reads as an empty string, never
             // null. The returned length is not used.
-            int i = GetPrivateProfileString(Section.ToString(), Key.ToString(), "", temp, 255, INIPath);
+            GetPrivateProfileString(Section.ToString(), Key.ToString(), "", temp, 255, INIPath);
             return temp.ToString();
         }
 
@@ -57,7 +57,7 @@ namespace Sync
         public static string IniReadValue(string Section, INIKey Key, string INIPath)
         {
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key.ToString(), "", temp, 255, INIPath);
+            GetPrivateProfileString(Section, Key.ToString(), "", temp, 255, INIPath);
             return temp.ToString();
         }
     }
